@@ -20,11 +20,11 @@ namespace PraxisMin
             {
                 // The file name is the UTC file time, which is parsed back as the review time when
                 // history is read.
-                var filename = $"history\\{DateTime.UtcNow.ToFileTimeUtc()}.txt";
+                var filename = Path.Combine("history", $"{DateTime.UtcNow.ToFileTimeUtc()}.txt");
                 File.Copy("todo.txt",filename);
 
                 // open texteditor
-                var proc = Process.Start(filename);
+                var proc = Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
 
                 // wait for exit
                 proc.WaitForExit();
