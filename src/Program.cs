@@ -26,8 +26,8 @@ namespace PraxisMin
                 // open texteditor
                 var proc = Process.Start(new ProcessStartInfo(filename) { UseShellExecute = true });
 
-                // wait for exit
-                proc.WaitForExit();
+                // wait for exit; no process is returned when an editor already running takes the file
+                proc?.WaitForExit();
             }
             
             // compute new todo.txt
@@ -62,7 +62,8 @@ namespace PraxisMin
                 var lines = File.ReadAllLines(f);
                 foreach (var line in lines)
                 {
-                    if (string.IsNullOrWhiteSpace(line))
+                    // skip blank lines and notes without a '+'
+                    if (string.IsNullOrWhiteSpace(line) || !line.Contains('+'))
                     {
                         continue;
                     }

@@ -58,8 +58,9 @@ namespace PraxisMin
         {
             var folder = NewFolder();
             Directory.CreateDirectory(Path.Combine(folder, "history"));
-            // 1.1 is due again, 1.2 still sleeps, 1.3 sleeps three weeks from its latest review
-            WriteReview(folder, 14, "1.1+2", "");
+            // 1.1 is due again, 1.2 still sleeps, 1.3 sleeps three weeks from its latest review;
+            // blank lines and notes are skipped
+            WriteReview(folder, 14, "1.1+2", "", "check the proof again");
             WriteReview(folder, 13, "1.2+2");
             WriteReview(folder, 30, "1.3+1");
             WriteReview(folder, 20, "1.3+2");
