@@ -49,16 +49,14 @@ namespace PraxisMin
         public static string GetIdFromLine(string line)
         {
             var plus = line.IndexOf('+');
-            var questionId = line.Substring(0, plus);
-            return questionId;
+            return line.Substring(0, plus);
         }
 
         public static int GetIntervalFromLine(string line)
         {
             var plus = line.IndexOf('+');
             // The substring keeps the '+', which int.Parse accepts as a sign.
-            var interval = int.Parse(line.Substring(plus));
-            return interval;
+            return int.Parse(line.Substring(plus));
         }
     }
 }
