@@ -48,11 +48,11 @@ namespace PraxisMin
             var questions = new List<Question>();
 
             // create all questions
-            foreach (var s in chapters)
+            foreach (var chapter in chapters)
             {
-                for (int i = 1; i <= s.Item2; i++)
+                for (int i = 1; i <= chapter.Item2; i++)
                 {
-                    questions.Add(new Question(s.Item1, i));
+                    questions.Add(new Question(chapter.Item1, i));
                 }
             }
             
